@@ -392,7 +392,7 @@ public static class Physics
     {
         foreach (var (self, other) in new[] { (a, b), (b, a) })
             foreach (Component c in self.gameObject.components.ToList())
-                Engine.Send(c, message, message[2] == 'T' ? other : new Collision { gameObject = other.gameObject });
+                Engine.Send(c, message, message == "OnTriggerEnter" ? other : new Collision { gameObject = other.gameObject });
     }
 }
 
