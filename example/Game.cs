@@ -59,7 +59,7 @@ public static class Game
         else if (verb == "return" && lost)
             ui.Return();
         else
-            return "level menu exit tutorial return".Split(' ').Contains(verb) && arg != "" == (verb == "level") ? "no " + verb + " button on the screen now" : Help;
+            return "level menu exit tutorial return".Split(' ').Contains(verb) && (verb == "level" ? int.TryParse(arg, out _) : arg == "") ? "no " + verb + " button on the screen now" : Help;
         for (int i = 0; i < frames && !quit; i++)
             Engine.Frame();
         return Screen();

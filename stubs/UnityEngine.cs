@@ -362,7 +362,9 @@ public static class Physics
                 body.velocity += Vector3.up * (-9.81f * Time.deltaTime);
             body.transform.position += body.velocity * Time.deltaTime;
             Collider box = body.GetComponent<Collider>();
-            foreach (Collider other in Colliders(-1).Where(c => box != null && c.gameObject != box.gameObject))
+            if (box == null)
+                continue;
+            foreach (Collider other in Colliders(-1).Where(c => c.gameObject != box.gameObject))
             {
                 N.Vector3 depth = N.Vector3.Min(box.Max, other.Max) - N.Vector3.Max(box.Min, other.Min);
                 float least = -Largest(-depth);
