@@ -24,6 +24,7 @@ public class UI_Manager : MonoBehaviour
     
     void Update()
     {
+        if (player == null) return;
         Coin_text.text = "Coin: " + player.coin + "/3";
         Feed_text.text = "Feed: " + player.feed;
         if (player.isFeeded)
