@@ -1,4 +1,4 @@
-// The start: does the Unity host's part. It builds the scenes out of the scripts of src/, loads
+// Does the Unity host's part. It builds the scenes out of the scripts of src/, loads
 // "Main menu", then takes one command a line and prints one line of what the screen shows.
 using System;
 using System.Linq;

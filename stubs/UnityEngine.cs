@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine, not Unity itself: only what src/ and the start use.
+// Stand-in for the Unity engine, not Unity itself: only what src/ and example/ use.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -205,7 +205,7 @@ public static class Input
 
     public static bool GetKeyDown(KeyCode key) => down.Contains(key);
 
-    // Stand-in only: the start presses a key; it is down during the next frame.
+    // Stand-in only: Game presses a key; it is down during the next frame.
     public static void Press(KeyCode key) => pressed.Add(key);
 }
 
