@@ -1,4 +1,4 @@
-// Plays the start's scenes as a player does (keys, waits, buttons) and checks the scripts of src/.
+// Plays the example's scenes as a player does (keys, waits, buttons) and checks the scripts of src/.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -7,7 +7,7 @@ using Object = UnityEngine.Object;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests
+public class GameTests
 {
     static Player Player => Object.FindObjectOfType<Player>();
     static UI_Manager UI => Object.FindObjectOfType<UI_Manager>();
